@@ -1,0 +1,70 @@
+using System;
+using Unity.Services.Core;
+using Unity.Services.Core.Environments;
+using UnityEngine;
+
+public class IAP : MonoBehaviour
+{
+    const string k_Environment = "production";
+    public static string k_NoAds = "";
+    public static IAP instance;
+
+    private void Awake()
+    {
+        // The first instance wins; later ones remove only this component, not their GameObject.
+        if (instance == null)
+        {
+            instance = this;
+        }
+        else
+        {
+            Destroy(this);
+        }
+
+        InitializeGamingService(OnSuccess, OnError);
+    }
+
+    private void Start()
+    {
+        // The product id is built from the app identifier in Start, so it is only set after Awake.
+        k_NoAds = Application.identifier + "_noads";
+    }
+
+    void InitializeGamingService(Action onSuccess, Action<string> onError)
+    {
+        try
+        {
+            // Services always start in the production environment.
+            var options = new InitializationOptions()
+                .SetEnvironmentName(k_Environment);
+
+            UnityServices.InitializeAsync(options).ContinueWith(task => onSuccess());
+        }
+        catch (Exception exception)
+        {
+            onError(exception.Message);
+        }
+    }
+
+    void OnSuccess()
+    {
+        Debug.Log($"Unity Gaming Services has been successfully initialized.");
+    }
+
+    void OnError(string message)
+    {
+        Debug.LogError($"Unity Gaming Services failed to initialize with error: {message}.");
+    }
+
+    public void InitializePurchasing() { }
+
+    public void BuyNoAds()
+    {
+        BuyProductID(k_NoAds);
+    }
+
+    void BuyProductID(string productId)
+    { }
+
+    public void RestorePurchases() { }
+}
