@@ -2,12 +2,15 @@ using System;
 using Unity.Services.Core;
 using Unity.Services.Core.Environments;
 using UnityEngine;
+using UnityEngine.Purchasing;
 
-public class IAP : MonoBehaviour
+public class IAP : MonoBehaviour, IStoreListener
 {
     const string k_Environment = "production";
     public static string k_NoAds = "";
     public static IAP instance;
+    private IStoreController controller;
+    private IExtensionProvider extensions;
 
     private void Awake()
     {
@@ -28,6 +31,7 @@ public class IAP : MonoBehaviour
     {
         // The product id is built from the app identifier in Start, so it is only set after Awake.
         k_NoAds = Application.identifier + "_noads";
+        InitializePurchasing();
     }
 
     void InitializeGamingService(Action onSuccess, Action<string> onError)
@@ -56,7 +60,18 @@ public class IAP : MonoBehaviour
         Debug.LogError($"Unity Gaming Services failed to initialize with error: {message}.");
     }
 
-    public void InitializePurchasing() { }
+    public void InitializePurchasing()
+    {
+        var builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        builder.AddProduct(k_NoAds, ProductType.NonConsumable);
+        UnityPurchasing.Initialize(this, builder);
+    }
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        this.controller = controller;
+        this.extensions = extensions;
+    }
 
     public void BuyNoAds()
     {
@@ -64,7 +79,25 @@ public class IAP : MonoBehaviour
     }
 
     void BuyProductID(string productId)
-    { }
+    {
+        controller.InitiatePurchase(productId);
+    }
 
-    public void RestorePurchases() { }
+    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)
+    {
+        if (args.purchasedProduct.definition.id == k_NoAds)
+            Prefs.Instance.IsNoAdsPurchased = true;
+
+        return PurchaseProcessingResult.Complete;
+    }
+
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
+    {
+        Debug.Log($"Purchase of {product.definition.id} failed: {reason}.");
+    }
+
+    public void RestorePurchases()
+    {
+        extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => Debug.Log($"Restore purchases finished: {result}."));
+    }
 }

@@ -64,5 +64,7 @@ public class LevelLoader : MonoBehaviour
 
 	private void ShowAd()
 	{
+		if (!Prefs.Instance.IsNoAdsPurchased)
+			UnityAdsManager.Instance.ShowNonRewardedAd();
 	}
 }

@@ -130,6 +130,9 @@ public class LevelManager : MonoBehaviour
 
     private void Awake()
     {
+        // Resets a timescale that the clear, fail or pause screen left at 0 before reloading this scene.
+        Time.timeScale = 1;
+
         currentLvl = Prefs.Instance.CurrentLevel;
 
         print("Call Ads");
@@ -651,7 +654,7 @@ public class LevelManager : MonoBehaviour
     private void SelectWeapon()
     {
         Weapon weapon = weaponsInfo.SelectedWeapon;
-        WeaponBehavior weaponBehavior = GetWeaponBehavior(weapon.name);
+        WeaponBehavior weaponBehavior = GetWeaponBehavior(weapon.weaponName);
 
         // Enable selected weapon
         if (weaponBehavior != null)
