@@ -14,8 +14,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> calls = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
 
         public void Invoke()
         {
@@ -38,7 +36,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
 
         public void Invoke(T0 arg0)
         {
