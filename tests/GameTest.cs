@@ -14,11 +14,14 @@ using Xunit;
 public abstract class GameTest : IDisposable
 {
     private readonly StringWriter output = new StringWriter();
+    // The services' log line comes from another thread; the synchronized writer locks on itself
+    private readonly TextWriter writer;
     protected readonly string prefsDir = Path.Combine(Path.GetTempPath(), "bomb-tests", Guid.NewGuid().ToString("N"));
 
     protected GameTest()
     {
-        Host.Start(prefsDir, output);
+        writer = TextWriter.Synchronized(output);
+        Host.Start(prefsDir, writer);
     }
 
     public void Dispose()
@@ -31,10 +34,12 @@ public abstract class GameTest : IDisposable
     // Runs the commands and returns what they printed
     protected string Do(params string[] commands)
     {
-        output.GetStringBuilder().Clear();
+        lock (writer)
+            output.GetStringBuilder().Clear();
         foreach (string command in commands)
             Host.Do(command);
-        return output.ToString();
+        lock (writer)
+            return output.ToString();
     }
 
     // The active object named name (or its copy, name(Clone))
