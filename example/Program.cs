@@ -46,7 +46,6 @@ public static class Host
                 Engine.Output.WriteLine("Error: " + e.Message);
             }
         }
-        PlayerPrefs.Save();
     }
 
     public static void Start(string prefsDir, TextWriter output)
@@ -65,10 +64,7 @@ public static class Host
         if (a.Length == 0)
             return !Engine.QuitRequested;
         if (a[0] == "quit")
-        {
-            PlayerPrefs.Save();
             return false;
-        }
 
         int frames = 1;
         if (!Run(a, ref frames))
@@ -76,12 +72,7 @@ public static class Host
         for (int i = 0; i < frames && !Engine.QuitRequested; i++)
             Engine.Frame();
 
-        if (Engine.QuitRequested)
-        {
-            PlayerPrefs.Save();
-            return false;
-        }
-        return true;
+        return !Engine.QuitRequested;
     }
 
     private static bool Run(string[] a, ref int frames)
