@@ -121,6 +121,22 @@ public class MainMenuTests : GameTest
     }
 
     [Fact]
+    public void ScreenshotShareSavesSharesAndClears()
+    {
+        var log = new System.IO.StringWriter();
+        Engine.Output = log;
+        string path = System.IO.Path.Combine(prefsDir, "Screenshot.png");
+
+        ShareManager.Instance.TakeAndShareScreenshot("text", true);
+        Assert.True(System.IO.File.Exists(path));
+        Assert.Contains("No sharing set up for this platform.", log.ToString());
+        Assert.Equal("Screenshot", ShareManager.Instance.GetShareBtnImage().name);
+
+        ShareManager.Instance.ClearScreenshot();
+        Assert.False(System.IO.File.Exists(path));
+    }
+
+    [Fact]
     public void EscapeTogglesTheExitPopupWhichHidesOrQuits()
     {
         Assert.Null(Obj("Heading"));
