@@ -123,13 +123,16 @@ public class MainMenuTests : GameTest
     [Fact]
     public void ScreenshotShareSavesSharesAndClears()
     {
+        // Synchronized as in GameTest: the services' line may come from another thread
         var log = new System.IO.StringWriter();
-        Engine.Output = log;
+        System.IO.TextWriter writer = System.IO.TextWriter.Synchronized(log);
+        Engine.Output = writer;
         string path = System.IO.Path.Combine(prefsDir, "Screenshot.png");
 
         ShareManager.Instance.TakeAndShareScreenshot("text", true);
         Assert.True(System.IO.File.Exists(path));
-        Assert.Contains("No sharing set up for this platform.", log.ToString());
+        lock (writer)
+            Assert.Contains("No sharing set up for this platform.", log.ToString());
         Assert.Equal("Screenshot", ShareManager.Instance.GetShareBtnImage().name);
 
         ShareManager.Instance.ClearScreenshot();
