@@ -90,8 +90,6 @@ public static class Scenes
             s.minSensi = 1;
             s.maxSensi = 10;
             var slider = Obj("AimSlider", go).AddComponent<Slider>();
-            slider.maxValue = 10;
-            slider.minValue = 1;
             slider.onValueChanged.AddListener(s.AimSensiSlider_OnValueChanged);
             S(s, "musicOnBtn", Btn(go, "MusicOnBtn", s.MusicOnBtn_OnClick, "MUSIC ON"),
                 "musicOffBtn", Btn(go, "MusicOffBtn", s.MusicOffBtn_OnClick, "MUSIC OFF"),

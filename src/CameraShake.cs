@@ -30,6 +30,7 @@ public class CameraShake : MonoBehaviour
         isShaking = true;
         startAmount = shakeAmount;
         startDuration = shakeDuration;
+        Quaternion startRotation = transform.localRotation;
 
         // Shake fades linearly with remaining time. With a 1 s duration and 0.5 s left, the amount
         // is half the start amount.
@@ -43,7 +44,7 @@ public class CameraShake : MonoBehaviour
             shakeAmount = startAmount * shakePercentage;
             shakeDuration -= Time.deltaTime;
 
-            var rotation = transform.localRotation * Quaternion.Euler(rotationAmount);
+            var rotation = startRotation * Quaternion.Euler(rotationAmount);
 
             if (smooth)
             {
@@ -57,8 +58,8 @@ public class CameraShake : MonoBehaviour
             yield return null;
         }
 
-        // Clears any leftover roll so the camera ends level.
-        transform.localRotation = Quaternion.Euler(transform.localRotation.eulerAngles.x, transform.localRotation.eulerAngles.y, 0);
+        // Puts the camera back where it was before the shake.
+        transform.localRotation = startRotation;
         isShaking = false;
     }
 }

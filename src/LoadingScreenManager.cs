@@ -53,15 +53,15 @@ public class LoadingScreenManager : MonoBehaviour
     {
         loadingScreen = Instantiate(loadingScreenPrefab);
 
-        StartCoroutine(HideLoadingScreenCo(duration));
+        StartCoroutine(HideLoadingScreenCo(loadingScreen, duration));
     }
 
-    private IEnumerator HideLoadingScreenCo(float delay)
+    private IEnumerator HideLoadingScreenCo(GameObject screen, float delay)
     {
         yield return new WaitForSeconds(delay);
 
-        if (loadingScreen != null)
-            Destroy(loadingScreen);
+        if (screen != null)
+            Destroy(screen);
 
         IsVisible = false;
     }

@@ -94,8 +94,10 @@ public class Settings : MonoBehaviour
 
     private void InitAimSensiSlider()
     {
-        aimSensiSlider.value = Prefs.Instance.AimSensitivity;
+        // Read before the range is set: a clamp there calls the change callback, which saves.
+        float aimSensitivity = Prefs.Instance.AimSensitivity;
         aimSensiSlider.minValue = minSensi;
         aimSensiSlider.maxValue = maxSensi;
+        aimSensiSlider.value = aimSensitivity;
     }
 }

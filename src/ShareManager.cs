@@ -82,6 +82,7 @@ public class ShareManager : MonoBehaviour
         // Reads the saved screenshot back through a file URL.
         WWW www = new WWW($"file://{ScreenshotPath}");
         Texture2D texture = www.textureNonReadable;
+        www.Dispose();
 
         return Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height),
             new Vector2(0.5f, 0.5f));

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
+using UnityEngine.Events;
 
 /// <summary>
 /// Persistent singleton over the ads service; the first instance initialises it, then rewarded and
@@ -39,9 +40,19 @@ public class UnityAdsManager : MonoBehaviour
             Destroy(gameObject);
     }
 
-    public void ShowRewardedAd()
+    /// <summary>
+    /// onFinished runs only when the ad has been watched to the end.
+    /// </summary>
+    public void ShowRewardedAd(UnityAction onFinished = null)
     {
-        Advertisement.Show(rewardedPlacementId);
+        Advertisement.Show(rewardedPlacementId, new ShowOptions
+        {
+            resultCallback = result =>
+            {
+                if (result == ShowResult.Finished && onFinished != null)
+                    onFinished();
+            }
+        });
     }
 
     public void LoadRewardedAd()

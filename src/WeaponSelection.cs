@@ -257,9 +257,9 @@ public class WeaponSelection : MonoBehaviour
 
     private void ShowRewardedAd()
     {
-        // The reward popup and coins follow in the same call, straight after the load request.
+        // The reward popup and coins follow only once the ad has been watched to the end.
         UnityAdsManager.Instance.LoadRewardedAd();
-        HandleRewardedAd();
+        UnityAdsManager.Instance.ShowRewardedAd(HandleRewardedAd);
     }
 
     private void HandleRewardedAd()

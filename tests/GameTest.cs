@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
@@ -27,6 +28,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         TestStore.Reset();
+        Advertisement.Skipped = false;
         if (Directory.Exists(prefsDir))
             Directory.Delete(prefsDir, true);
     }

@@ -195,6 +195,8 @@ public class LevelTests : GameTest
 
         Do("wait 2");
         Assert.Equal("The bomb exploded!", Txt("ReasonTxt"));
+        // The shake is over and the camera is back where it was
+        Assert.Equal(Vector3.zero, camera.localRotation.eulerAngles);
 
         Do("click RetryBtn", "wait 2.1");
         Assert.Null(Obj("ReasonTxt"));
@@ -300,6 +302,18 @@ public class LevelRuleTests : GameTest
         for (int i = 0; i < 12; i++)
             Do("fire");
         Assert.Equal("", Txt("ReasonTxt"));
+    }
+
+    [Fact]
+    public void OverlappingTimedLoadingScreensEachHideOnTime()
+    {
+        Prefs.Instance.IsStartPopupShown = true;
+        Do("click PlayBtn", "wait 1");
+        LoadingScreenManager.Instance.ShowLoadingScreenFor(2f);
+        Do("wait 1.1");
+        Assert.Single(Engine.Objects, g => g.activeInHierarchy && g.name == "LoadingScreen(Clone)");
+        Do("wait 1");
+        Assert.Null(Obj("LoadingScreen"));
     }
 
     [Fact]

@@ -97,6 +97,11 @@ public class MainMenuTests : GameTest
 
         Do("click DoneBtn");
         Assert.Null(Obj("AimSlider"));
+
+        // Reopened, the slider takes its range before the saved value
+        Do("click SettingsBtn");
+        Assert.Equal(7.5f, Obj("AimSlider").GetComponent<UnityEngine.UI.Slider>().value);
+        Assert.Equal(7.5f, Prefs.Instance.AimSensitivity);
     }
 
     [Fact]

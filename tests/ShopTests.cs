@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using Xunit;
 
@@ -77,8 +78,15 @@ public class ShopTests : GameTest
         Do("click WeaponsBtn", "click WeaponBtn 2");
         Assert.Null(Obj("BuyWeaponBtn"));
 
+        // A skipped ad gives nothing
+        Advertisement.Skipped = true;
+        Assert.Contains("Ads: show Rewarded_Android", Do("click GetCoinsBtn"));
+        Assert.Null(Obj("Heading"));
+        Assert.Equal(200, Prefs.Instance.CurrentCash);
+
+        Advertisement.Skipped = false;
         string log = Do("click GetCoinsBtn");
-        Assert.Contains("Ads: load Rewarded_Android", log);
+        Assert.Contains("Ads: show Rewarded_Android", log);
         Assert.Equal("+100 COINS", Txt("Heading"));
         Assert.Null(Obj("NegativeBtn"));
         Assert.Equal("300", Txt("CashTxt"));
