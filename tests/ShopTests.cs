@@ -86,6 +86,7 @@ public class ShopTests : GameTest
 
         Advertisement.Skipped = false;
         string log = Do("click GetCoinsBtn");
+        Assert.Contains("Ads: load Rewarded_Android", log);
         Assert.Contains("Ads: show Rewarded_Android", log);
         Assert.Equal("+100 COINS", Txt("Heading"));
         Assert.Null(Obj("NegativeBtn"));
