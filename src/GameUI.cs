@@ -49,7 +49,7 @@ public class GameUI : MonoBehaviour
     private GameObject pauseScreen;
     private PauseScreen pauseScreenHandler;
 
-    public bool IScheck;
+    public bool isDefuseBtnShown;
     /// <summary>
     /// Subscribed in OnEnable and removed in OnDisable so a disabled HUD never receives bomb
     /// events.
@@ -177,12 +177,12 @@ public class GameUI : MonoBehaviour
     public void ShowDefuseBtn(bool show)
     {
      defuseBtn.SetActive(show);
-     // IScheck gates the F key so defusing only starts when the button is shown.
-     IScheck = show;
+     // Gates the F key so defusing only starts when the button is shown.
+     isDefuseBtnShown = show;
     }
         private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.F) && IScheck)
+        if (Input.GetKeyDown(KeyCode.F) && isDefuseBtnShown)
         {
             DefuseBtn_OnPointerDown();
         }
