@@ -148,17 +148,17 @@ public class WeaponSelection : MonoBehaviour
 
         selectedWeapon = weapon;
 
-        foreach (var weaponBtnUHnd in weaponBtnUIHandlers)
+        foreach (var weaponBtnUIHandler in weaponBtnUIHandlers)
         {
-            if(weaponBtnUHnd.Value == selectedWeapon)
+            if(weaponBtnUIHandler.Value == selectedWeapon)
             {
                 // The selected window is stretched to 1.1 x 1.4 so it stands out; all other
                 // windows reset to unit scale.
-                weaponBtnUHnd.Key.SetWindow(weaponBtnSelectedSprite, weaponBtnSelectedClr, new Vector3(1.1f, 1.4f, 1));
+                weaponBtnUIHandler.Key.SetWindow(weaponBtnSelectedSprite, weaponBtnSelectedClr, new Vector3(1.1f, 1.4f, 1));
             }
             else
             {
-                weaponBtnUHnd.Key.SetWindow(weaponBtnNrmlSprite, weaponBtnNrmlClr, Vector3.one);
+                weaponBtnUIHandler.Key.SetWindow(weaponBtnNrmlSprite, weaponBtnNrmlClr, Vector3.one);
             }
         }
 
@@ -169,7 +169,7 @@ public class WeaponSelection : MonoBehaviour
             Destroy(weaponsPresenter.transform.GetChild(i).gameObject);
         }
 
-        var weaponModel = Instantiate(selectedWeapon.weaponModel, weaponsPresenter.transform) as GameObject;
+        Instantiate(selectedWeapon.weaponModel, weaponsPresenter.transform);
         SetWeaponInfo(weapon);
     }
 
